@@ -40,6 +40,7 @@ namespace NSClassFile
                 F.Message.AppendText("Не удалось загрузить картинку: " + Filename);
                 F.Message.AppendText("\r\n " + Err.Message);
                 F.UserAnswer.Items.Add("- ОК.");
+                F.ShowDialog();
                 return null;
             }
         }

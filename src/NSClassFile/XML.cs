@@ -67,6 +67,7 @@ namespace NSClassFile
                         notifyStat.BalloonTipTitle = "PELDATEC - Информационный Комплекс";
                         notifyStat.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Error;
                         notifyStat.ShowBalloonTip(1000);
+                        Application.ApplicationExit += (s, e) => notifyStat.Dispose();
                         return false;
                     }
 
@@ -176,6 +177,7 @@ namespace NSClassFile
                     notifyStat.BalloonTipTitle = "PELDATEC - Информационный Комплекс";
                     notifyStat.BalloonTipIcon = System.Windows.Forms.ToolTipIcon.Error;
                     notifyStat.ShowBalloonTip(1000);
+                    Application.ApplicationExit += (s, e) => notifyStat.Dispose();
                     return false;
                 }
                 return true;
@@ -199,7 +201,7 @@ namespace NSClassFile
                 {
                     string root = System.IO.Path.GetFullPath(Application.StartupPath).TrimEnd('\\');
                     string full = System.IO.Path.GetFullPath(Application.StartupPath + "\\" + RelativePath).TrimEnd('\\');
-                    return full.Equals(root, StringComparison.OrdinalIgnoreCase) || full.StartsWith(root + "\\", StringComparison.OrdinalIgnoreCase);
+                    return full.Equals(root, StringComparison.OrdinalIgnoreCase) || full.StartsWith(root + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
                 }
                 catch
                 {
