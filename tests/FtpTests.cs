@@ -29,9 +29,9 @@ namespace NSMain.Tests
             S.Dispose();
         }
 
-        //Загрузка на сервер в каталог под другим именем
+        //Загрузка на сервер в каталог под другим именем, затем загрузка ее с сервера в локальный каталог
         [Fact]
-        public void UploadStoresFileUnderNewName()
+        public void UploadThenDownloadKeepContent()
         {
             string Source = Path.GetTempFileName();
             File.WriteAllText(Source, new string('u', 5000));
@@ -42,20 +42,13 @@ namespace NSMain.Tests
             Assert.True(Ftp.Upload(Source, "up", "saved.txt", Host, "user", "secret", ref Msg, ref Stat, ref Size));
             Assert.Equal(File.ReadAllBytes(Source), File.ReadAllBytes(Path.Combine(S.Root, "up", "saved.txt")));
             Assert.Equal(new[] { "Готово!", "0", "5000" }, new[] { Msg, Stat, Size.ToString() });
-        }
 
-        //Загрузка с сервера в локальный каталог
-        [Fact]
-        public void DownloadCopiesFileWithItsSize()
-        {
-            Directory.CreateDirectory(Path.Combine(S.Root, "down"));
-            File.WriteAllText(Path.Combine(S.Root, "down", "c.txt"), new string('d', 3000));
             string Destination = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             long Total = 0;
             long Done = 0;
-            Assert.Equal("", Ftp.Download("c.txt", "down", Destination, Host, "user", "secret", ref Message, ref Status, ref Total, ref Done));
-            Assert.Equal(new string('d', 3000), File.ReadAllText(Path.Combine(Destination, "c.txt")));
-            Assert.Equal(new[] { 3000L, 3000L }, new[] { Total, Done });
+            Assert.Equal("", Ftp.Download("saved.txt", "up", Destination, Host, "user", "secret", ref Message, ref Status, ref Total, ref Done));
+            Assert.Equal(File.ReadAllBytes(Source), File.ReadAllBytes(Path.Combine(Destination, "saved.txt")));
+            Assert.Equal(new[] { 5000L, 5000L }, new[] { Total, Done });
             Assert.Equal("0", Status.Text);
         }
 
@@ -64,9 +57,9 @@ namespace NSMain.Tests
         public void ListsNameBothFiles()
         {
             Assert.Equal(new[] { "a.txt", "b.txt" }, Ftp.GetFileList(Host, "user", "secret", ref Message, ref Status).OrderBy(n => n));
-            string[] Details = Ftp.GetFilesDetailList(Host, "user", "secret", ref Message, ref Status).OrderBy(l => l).ToArray();
+            string[] Details = Ftp.GetFilesDetailList(Host, "user", "secret", ref Message, ref Status);
             Assert.Equal(2, Details.Length);
-            Assert.EndsWith(" a.txt", Details.First(l => l.Contains("a.txt")));
+            Assert.Contains(Details, l => l.EndsWith(" a.txt"));
             Assert.Contains(Details, l => l.EndsWith(" b.txt"));
         }
 

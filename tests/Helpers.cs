@@ -20,6 +20,7 @@ namespace NSMain.Tests
                 catch (Exception ex) { Error = ex; }
             });
             T.SetApartmentState(ApartmentState.STA);
+            T.IsBackground = true;
             T.Start();
             if (!T.Join(120000)) throw new TimeoutException("Поток формы не завершился");
             if (Error != null) throw new Exception(Error.Message, Error);
