@@ -31,7 +31,7 @@ namespace NSMain.Tests
         {
             Directory.CreateDirectory(Path.Combine(S.Root, "Update"));
             File.WriteAllText(Path.Combine(S.Root, "Update", "ExtraFiles4.xml"), "<EXTRAFILES COUNTFILES=\"1\"><FOLDER PATH=\"" + Name + "\">" + Files + "</FOLDER></EXTRAFILES>");
-            return Helpers.ShowMain("http://127.0.0.1:" + S.Port + "/");
+            return Helpers.ShowMain(S);
         }
 
         //TTH совпадает с rhash для пустого файла, одного листа и двух листов
@@ -84,7 +84,7 @@ namespace NSMain.Tests
         [Fact]
         public void NoListFails()
         {
-            Assert.Equal("Не удалось загрузить список необходимых файлов.", Helpers.ShowMain("http://127.0.0.1:" + S.Port + "/"));
+            Assert.Equal("Не удалось загрузить список необходимых файлов.", Helpers.ShowMain(S));
         }
     }
 }

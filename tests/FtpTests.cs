@@ -30,6 +30,7 @@ namespace NSMain.Tests
         }
 
         //Загрузка на сервер в каталог под другим именем, затем загрузка ее с сервера в локальный каталог
+        //(TotalSize при загрузке с сервера - ответ GetFileSize)
         [Fact]
         public void UploadThenDownloadKeepContent()
         {
@@ -61,13 +62,6 @@ namespace NSMain.Tests
             Assert.Equal(2, Details.Length);
             Assert.Contains(Details, l => l.EndsWith(" a.txt"));
             Assert.Contains(Details, l => l.EndsWith(" b.txt"));
-        }
-
-        //Размер файла на сервере
-        [Fact]
-        public void GetFileSizeGivesLength()
-        {
-            Assert.Equal(10, Ftp.GetFileSize("a.txt", Host, "user", "secret", ref Message, ref Status));
         }
 
         //Переименование, создание каталога и удаление меняют содержимое сервера

@@ -26,14 +26,14 @@ namespace NSMain.Tests
             if (Error != null) throw new Exception(Error.Message, Error);
         }
 
-        //Создает каталоги программы, показывает главную форму с сервером обновлений Host и возвращает итог из ее метки
-        public static string ShowMain(string Host)
+        //Создает каталоги программы, показывает главную форму с сервером обновлений S и возвращает итог из ее метки
+        public static string ShowMain(Server S)
         {
             string Result = null;
             RunSta(() =>
             {
                 NSClassFile.Folders.CreateNeedFolders();
-                FMain F = new FMain { Host = Host };
+                FMain F = new FMain { Host = "http://127.0.0.1:" + S.Port + "/" };
                 F.Shown += (s, e) =>
                 {
                     Result = F.Controls["labelUpdate"].Text;

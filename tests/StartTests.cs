@@ -16,7 +16,7 @@ namespace NSMain.Tests
             if (Directory.Exists(Drivers)) Directory.Delete(Drivers, true);
             using (Server S = Server.Http(Served))
             {
-                Assert.Equal("Проверено дополнительных файлов: 2 из 2.", Helpers.ShowMain("http://127.0.0.1:" + S.Port + "/"));
+                Assert.Equal("Проверено дополнительных файлов: 2 из 2.", Helpers.ShowMain(S));
             }
             Assert.Equal(File.ReadAllBytes(Path.Combine(Served, "Drivers", "readme.txt")), File.ReadAllBytes(Path.Combine(Drivers, "readme.txt")));
             using (ZipArchive Zip = new ZipArchive(File.OpenRead(Path.Combine(Served, "Drivers", "driver.zip"))))

@@ -1,6 +1,5 @@
 namespace NSClassSevenZIP
 {
-    using System;
     using SharpCompress.Archives;
     using SharpCompress.Common;
     using SharpCompress.Readers;

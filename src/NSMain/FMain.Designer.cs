@@ -26,8 +26,6 @@ namespace NSMain
             // notifyUpdate
             //
             this.notifyUpdate.Icon = ((System.Drawing.Icon)(resources.GetObject("notifyUpdate.Icon")));
-            this.notifyUpdate.Text = "Обновление дополнительных файлов";
-            this.notifyUpdate.Visible = true;
             //
             // labelUpdate
             //

@@ -24,8 +24,6 @@ namespace NSMain
             string CurLog = "Дополнительные файлы:";
             int TotalFiles = 0;
             int TotallDLFiles = 0;
-            labelUpdate.Text = "Проверка дополнительных файлов...";
-            Application.DoEvents();
             if (NSClassFile.XML.ExtraFiles.ParceXML(ref CurDL, ref TotalDL, ref CurLog, ref TotalFiles, ref TotallDLFiles))
             {
                 labelUpdate.Text = "Проверено дополнительных файлов: " + TotallDLFiles + " из " + TotalFiles + ".";
