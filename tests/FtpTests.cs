@@ -53,7 +53,7 @@ namespace NSMain.Tests
             Assert.Equal("0", Status.Text);
         }
 
-        //Списки файлов корня: имена и подробные строки
+        //Списки файлов корня: имена и подробные строки; списки пустого корня пусты
         [Fact]
         public void ListsNameBothFiles()
         {
@@ -62,6 +62,11 @@ namespace NSMain.Tests
             Assert.Equal(2, Details.Length);
             Assert.Contains(Details, l => l.EndsWith(" a.txt"));
             Assert.Contains(Details, l => l.EndsWith(" b.txt"));
+
+            File.Delete(Path.Combine(S.Root, "a.txt"));
+            File.Delete(Path.Combine(S.Root, "b.txt"));
+            Assert.Empty(Ftp.GetFilesDetailList(Host, "user", "secret", ref Message, ref Status));
+            Helpers.RunSta(() => Assert.Empty(Ftp.GetFileList(Host, "user", "secret", ref Message, ref Status)));
         }
 
         //Переименование, создание каталога и удаление меняют содержимое сервера

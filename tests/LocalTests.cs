@@ -38,13 +38,15 @@ namespace NSMain.Tests
             Assert.Equal(0, NSClassFile.File.GetFileSize(Existing + ".missing"));
         }
 
-        //Картинка из PNG-файла загружается со своим размером
+        //Картинка из PNG-файла загружается со своим размером, и когда файл открыт на чтение другим
         [Fact]
         public void LoadImageReadsPng()
         {
             string Png = Path.GetTempFileName();
             using (Bitmap B = new Bitmap(3, 2)) B.Save(Png, System.Drawing.Imaging.ImageFormat.Png);
             Assert.Equal(new Size(3, 2), NSClassFile.File.LoadImage(Png).Size);
+            using (new FileStream(Png, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Helpers.RunSta(() => Assert.Equal(new Size(3, 2), NSClassFile.File.LoadImage(Png).Size));
         }
 
         //Ошибка загрузки картинки показывает диалог с именем файла, выбор ответа его закрывает

@@ -14,13 +14,14 @@ namespace NSClassFile
         {
             try
             {
-                using (FileStream fs = new FileStream(Filename, FileMode.Open))
+                using (FileStream fs = new FileStream(Filename, FileMode.Open, FileAccess.Read))
                 {
                     try
                     {
                         if (System.IO.File.Exists(Filename))
                         {
-                            Image img = Image.FromStream(fs); fs.Close();
+                            MemoryStream ms = new MemoryStream(); fs.CopyTo(ms);
+                            Image img = Image.FromStream(ms); fs.Close();
                             return img;
                         }
 

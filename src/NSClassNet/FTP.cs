@@ -49,8 +49,8 @@ namespace NSClassNet
                 while (contentLen != 0)
                 {
                     strm.Write(buff, 0, contentLen);
+                    UploadSize += contentLen;
                     contentLen = fs.Read(buff, 0, buffLength);
-                    UploadSize += buff.Length;
                     if (UploadSize > fileInf.Length) UploadSize = fileInf.Length;
                 }
 
@@ -75,12 +75,13 @@ namespace NSClassNet
             NSMain.FMain f = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
 
             Uri uri = new Uri("ftp://" + ftpServerIP + "/" + Source + "/" + FileName);
+            FileStream writeStream = null;
             try
             {
                 TotalSize = this.GetFileSize(Source + "\\" + FileName, ftpServerIP, ftpUserID, ftpPassword, ref Message, ref Status);
 
                 FtpWebRequest requestFileDownload;
-                FileStream writeStream = new FileStream(Destination + "\\" + FileName, FileMode.Create);
+                writeStream = new FileStream(Destination + "\\" + FileName, FileMode.Create);
                 requestFileDownload = (FtpWebRequest)FtpWebRequest.Create(uri);
                 requestFileDownload.Method = WebRequestMethods.Ftp.DownloadFile;
                 requestFileDownload.KeepAlive = true;
@@ -103,10 +104,10 @@ namespace NSClassNet
                 while (readCount > 0)
                 {
                     writeStream.Write(buffer, 0, readCount);
+                    DownloadSize += readCount;
                     readCount = responseStream.Read(buffer, 0, bufferSize);
-                    DownloadSize += buffer.Length;
                 }
-                DownloadSize = TotalSize;
+                TotalSize = DownloadSize;
 
                 responseStream.Close();
                 writeStream.Close();
@@ -119,6 +120,7 @@ namespace NSClassNet
             }
             catch (Exception ex)
             {
+                writeStream?.Close();
                 if (File.Exists(Destination + "\\" + FileName))
                 {
                     try
@@ -156,12 +158,12 @@ namespace NSClassNet
                     result.Append("\n");
                     line = reader.ReadLine();
                 }
-                result.Remove(result.ToString().LastIndexOf('\n'), 1);
+                if (result.Length > 0) result.Remove(result.ToString().LastIndexOf('\n'), 1);
                 reader.Close();
                 response.Close();
                 Status.Text = "0";
                 Message.Text = "Готово!";
-                return result.ToString().Split('\n');
+                return result.Length > 0 ? result.ToString().Split('\n') : new string[0];
             }
             catch (Exception ex)
             {
@@ -192,9 +194,12 @@ namespace NSClassNet
                 sr.Close();
                 datastream.Close();
                 response.Close();
+                Status = "0";
+                Message = "Готово!";
             }
             catch (Exception ex)
             {
+                Status = "1";
                 Message = ex.Message;
             }
         }
@@ -298,12 +303,12 @@ namespace NSClassNet
                     result.Append("\n");
                     line = reader.ReadLine();
                 }
-                result.Remove(result.ToString().LastIndexOf("\n"), 1);
+                if (result.Length > 0) result.Remove(result.ToString().LastIndexOf("\n"), 1);
                 reader.Close();
                 response.Close();
                 Status.Text = "0";
                 Message.Text = "Готово!";
-                return result.ToString().Split('\n');
+                return result.Length > 0 ? result.ToString().Split('\n') : new string[0];
             }
             catch (Exception ex)
             {
