@@ -11,7 +11,6 @@ namespace NSClassNet
         public bool Upload(string SourceFileName, string DestinationFolder, string SaveAsFileName, string ftpServerIP, string ftpUserID, string ftpPassword, ref string Message, ref string Status, ref long UploadSize)
         {
             UploadSize = 0;
-            NSMain.FMain f = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
             //Приступаем к загрузке файла, который мы передали в процедуру
             try
             {
@@ -72,8 +71,6 @@ namespace NSClassNet
         //Загружает файл с FTP-сервера
         public string Download(string FileName, string Source, string Destination, string ftpServerIP, string ftpUserID, string ftpPassword, ref System.Windows.Forms.Label Message, ref System.Windows.Forms.Label Status, ref long TotalSize, ref long DownloadSize)
         {
-            NSMain.FMain f = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
-
             Uri uri = new Uri("ftp://" + ftpServerIP + "/" + Source + "/" + FileName);
             FileStream writeStream = null;
             try
@@ -91,8 +88,6 @@ namespace NSClassNet
                 requestFileDownload.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
                 FtpWebResponse response = (FtpWebResponse)requestFileDownload.GetResponse();
                 Stream responseStream = response.GetResponseStream();
-                //Size of the file being downloaded
-                long fileSize = response.ContentLength;
 
                 DownloadSize = 0;
                 //Buffer used for transfering bytes from source stream to destination byte
@@ -140,8 +135,6 @@ namespace NSClassNet
         //Получает список файлов на FTP-сервере
         public string[] GetFileList(string ftpServerIP, string ftpUserID, string ftpPassword, ref System.Windows.Forms.Label Message, ref System.Windows.Forms.Label Status)
         {
-            string[] downloadFiles;
-
             StringBuilder result = new StringBuilder();
             try
             {
@@ -168,10 +161,9 @@ namespace NSClassNet
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show(ex.Message);
-                downloadFiles = null;
                 Status.Text = "1";
                 Message.Text = ex.Message;
-                return downloadFiles;
+                return null;
             }
         }
         //Удаляет файл с FTP-сервера
@@ -179,18 +171,15 @@ namespace NSClassNet
         {
             try
             {
-                string uri = "ftp://" + ftpServerIP + "/" + fileName;
                 FtpWebRequest reqFTP;
                 reqFTP = (FtpWebRequest)FtpWebRequest.Create(new Uri("ftp://" + ftpServerIP + "/" + fileName));
                 reqFTP.Credentials = new NetworkCredential(ftpUserID, ftpPassword);
                 reqFTP.KeepAlive = false;
                 reqFTP.Method = WebRequestMethods.Ftp.DeleteFile;
-                string result = string.Empty;
                 FtpWebResponse response = (FtpWebResponse)reqFTP.GetResponse();
-                long size = response.ContentLength;
                 Stream datastream = response.GetResponseStream();
                 StreamReader sr = new StreamReader(datastream);
-                result = sr.ReadToEnd();
+                sr.ReadToEnd();
                 sr.Close();
                 datastream.Close();
                 response.Close();
@@ -206,8 +195,6 @@ namespace NSClassNet
         //Получает размер файла на FTP-сервере
         public long GetFileSize(string filename, string ftpServerIP, string ftpUserID, string ftpPassword, ref System.Windows.Forms.Label Message, ref System.Windows.Forms.Label Status)
         {
-            NSMain.FMain f = (NSMain.FMain)System.Windows.Forms.Application.OpenForms["FMain"];
-
             Uri uri = new Uri("ftp://" + ftpServerIP + "/" + filename);
             FtpWebRequest requestFileSize;
             long fileSize = 0;
@@ -287,7 +274,6 @@ namespace NSClassNet
         //Получает список файлов и папок на FTP-сервере. Получает дополнительную информацию о файле. Дата, размер и т.д.
         public string[] GetFilesDetailList(string ftpServerIP, string ftpUserID, string ftpPassword, ref System.Windows.Forms.Label Message, ref System.Windows.Forms.Label Status)
         {
-            string[] downloadFiles;
             try
             {
                 StringBuilder result = new StringBuilder();
@@ -314,8 +300,7 @@ namespace NSClassNet
             {
                 Status.Text = "1";
                 Message.Text = ex.Message;
-                downloadFiles = null;
-                return downloadFiles;
+                return null;
             }
         }
     }
