@@ -33,8 +33,6 @@ namespace NSClassFile
                     //Текущий в сообщении о текущих дополнительных файлах
                     string Prefix = CurLog;
 
-                    NSClassNet.HTTP H = new NSClassNet.HTTP();
-
                     string httppath = new Uri(f.Host).ToString();
 
                     Uri DownloadedFile = new Uri(httppath + "/Update/ExtraFiles4.xml");
@@ -257,7 +255,6 @@ namespace NSClassFile
                                         Log = "Не удалось распаковать " + XML_File.ZIP_FILE + ". Возможно файл занят PELDATEC-ИК или нет свободного места на диске. Попробуйте закрыть PELDATEC-ИК и запустить обновление еще раз.";
                                         return false;
                                     }
-                                    ;
                                     System.IO.File.Delete(Application.StartupPath + "\\" + XML_File.FOLDER + "\\" + XML_File.ZIP_FILE);
                                     TTH = NSClassFile.TTH.GetTTH(Application.StartupPath + "\\" + XML_File.FOLDER + "\\" + XML_File.FILE, 1);
                                     if (TTH == XML_File.TTH) return true;
@@ -277,7 +274,6 @@ namespace NSClassFile
                 }
 
                 //Если файла нет или КС не совпадает, то загружаем файл с сервера
-                NSClassNet.HTTP H = new NSClassNet.HTTP();
                 string httppath = new Uri(f.Host).ToString();
                 if (XML_File.ZIP_FILE != "")
                 {
@@ -311,7 +307,6 @@ namespace NSClassFile
                                 Log = "Не удалось распаковать " + XML_File.ZIP_FILE + ". Возможно файл занят PELDATEC-ИК или нет свободного места на диске. Попробуйте закрыть PELDATEC-ИК и запустить обновление еще раз.";
                                 return false;
                             }
-                            ;
                             System.IO.File.Delete(Application.StartupPath + "\\" + XML_File.FOLDER + "\\" + XML_File.ZIP_FILE);
                         }
                         else
